@@ -231,13 +231,13 @@ namespace DorroRix
             }
             spriteBatch.Draw(endingTexture, new Vector2(640, 360), null, Color.White, 0, new Vector2(640, 360), 1, SpriteEffects.None, 0);
 
-            spriteBatch.Draw(scoreTitles, new Vector2(0, -6), new Color(255, 255, 255, (byte)endingStatsAlpha));
-            spriteBatch.Draw(youWin, new Vector2(0, -6), new Color(255, 255, 255, (byte)endingStatsAlpha));
-            drawStringWithBorder(spriteBatch, (100-GameState_Playing.GetInstance().TotalDeaths).ToString(), new Vector2(640, 485), new Color(91, 203, 255, (byte)endingStatsAlpha), 4);
-            drawStringWithBorder(spriteBatch, MIRIZOUtility.ConvertMillisecondsToTime(GameState_Playing.GetInstance().Timer), new Vector2(640, 600), new Color(91, 203, 255, (byte)endingStatsAlpha), 4);
+            spriteBatch.Draw(scoreTitles, new Vector2(0, -6), new Color(255, 255, 255, (int)(byte)endingStatsAlpha));
+            spriteBatch.Draw(youWin, new Vector2(0, -6), new Color(255, 255, 255, (int)(byte)endingStatsAlpha));
+            drawStringWithBorder(spriteBatch, (100-GameState_Playing.GetInstance().TotalDeaths).ToString(), new Vector2(640, 485), new Color(91, 203, 255, (int)(byte)endingStatsAlpha), 4);
+            drawStringWithBorder(spriteBatch, MIRIZOUtility.ConvertMillisecondsToTime(GameState_Playing.GetInstance().Timer), new Vector2(640, 600), new Color(91, 203, 255, (int)(byte)endingStatsAlpha), 4);
 
-            spriteBatch.Draw(Game1.TextureEmpty, new Rectangle(0, 0, 1280, 720), new Color(255, 255, 255, (byte)endingWhiteAlpha));
-            spriteBatch.Draw(preEnd, new Vector2(640, 360), null, new Color(255, 255, 255, (byte)preEndingAlpha), 0, new Vector2(640, 360), pictureScale, SpriteEffects.None, 0);
+            spriteBatch.Draw(Game1.TextureEmpty, new Rectangle(0, 0, 1280, 720), new Color(255, 255, 255, (int)(byte)endingWhiteAlpha));
+            spriteBatch.Draw(preEnd, new Vector2(640, 360), null, new Color(255, 255, 255, (int)(byte)preEndingAlpha), 0, new Vector2(640, 360), pictureScale, SpriteEffects.None, 0);
 
             spriteBatch.End();
 
@@ -248,7 +248,7 @@ namespace DorroRix
         {
             MIRIZOUtility.DrawStringCentered(spriteBatch, scoreFont, stringToDraw,
                 position - new Vector2(borderAmount * 2, -borderAmount * 2),
-                new Color((int)(0), (int)(0), (int)(0), (byte)(color.A * 0.5f)));
+                new Color((int)(0), (int)(0), (int)(0), (int)(byte)(color.A * 0.5f)));
 
             MIRIZOUtility.DrawStringCentered(spriteBatch, scoreFont, stringToDraw,
                 position + new Vector2(borderAmount, 0),

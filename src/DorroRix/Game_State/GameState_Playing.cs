@@ -45,6 +45,10 @@ namespace DorroRix
 
         private RenderTarget2D renderTarget;
 
+        private MIRIZOEntityEngine s_EE;
+        private MIRIZOParticleEngine s_PE;
+        private IJCHUDEngine s_HE;
+
         public static GameState_Playing GetInstance()
         {
             if (instance == null)
@@ -166,7 +170,7 @@ namespace DorroRix
                         }
                     }
                 }
-                s_PE.Update(gameTime.ElapsedGameTime.Milliseconds);
+                MIRIZOParticleEngine.Update(gameTime.ElapsedGameTime.Milliseconds);
                 base.Update(gameTime);
                 return;
             }
@@ -177,7 +181,7 @@ namespace DorroRix
             Game1.Camera.Update(Game1.Player.Center);
             Game1.CurrentLevel.Update(gameTime.ElapsedGameTime.Milliseconds);
             s_EE.Update(gameTime);
-            s_PE.Update(gameTime.ElapsedGameTime.Milliseconds);
+            MIRIZOParticleEngine.Update(gameTime.ElapsedGameTime.Milliseconds);
             if (Game1.CurrentLevel.IsLevelClear)
             {
                 if (levelClearScale < LEVEL_CLEA_SCALE_MAX)
@@ -289,7 +293,7 @@ namespace DorroRix
                 Game1.Player.Draw(spriteBatch);
             }
             MIRIZOUtility.DrawTiles(spriteBatch, Game1.CurrentLevel.Grid_FG, currentTiles, Game1.TILE_SIZE, Color.White);
-            s_PE.Draw(spriteBatch);
+            MIRIZOParticleEngine.Draw(spriteBatch);
             if (Game1.CurrentLevel != null && !Game1.CurrentLevel.IsLevelClear)
             {
                 Game1.CurrentLevel.DrawTutorials(spriteBatch);
@@ -300,8 +304,8 @@ namespace DorroRix
             if (TotalDeaths >= 100)//they lose, they migrate.
             {
                 spriteBatch.Draw(Game1.TextureEmpty, new Rectangle(0, 0, ResolutionHelper.VIRTUAL_WIDTH, ResolutionHelper.VIRTUAL_HEIGHT),
-                    new Color(0, 0, 0, (byte)MathHelper.Clamp((gameOverTimer - 3000) * 0.1f, 0, 255)));
-                spriteBatch.Draw(gameOver, Vector2.Zero, new Color(255, 255, 255, (byte)MathHelper.Clamp((gameOverTimer - 1000) * 0.1f, 0, 255)));
+                    new Color(0, 0, 0, (int)(byte)MathHelper.Clamp((gameOverTimer - 3000) * 0.1f, 0, 255)));
+                spriteBatch.Draw(gameOver, Vector2.Zero, new Color(255, 255, 255, (int)(byte)MathHelper.Clamp((gameOverTimer - 1000) * 0.1f, 0, 255)));
             }
             else if (Game1.CurrentLevel.IsLevelClear)
             {
