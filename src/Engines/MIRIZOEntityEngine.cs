@@ -26,7 +26,7 @@ namespace DorroRix
         }
 
         /// <summary>
-        /// The living entities as of the start of the frame's update. Entities made while it is walked join it next frame.
+        /// The living entities as of the frame's start. Entities made during the frame join it at its end.
         /// </summary>
         public static List<Entity> ActiveEntities
         {
@@ -54,14 +54,15 @@ namespace DorroRix
 
         public void Update(GameTime gameTime)
         {
-            entityList.RemoveAll(e => !e.Alive);
-            activeEntities.Clear();
-            activeEntities.AddRange(entityList);
-
             foreach (Entity e in activeEntities)
             {
                 e.Update(gameTime.ElapsedGameTime.Milliseconds);
             }
+
+            // the next frame starts with the entities made during this one, less the dead
+            entityList.RemoveAll(e => !e.Alive);
+            activeEntities.Clear();
+            activeEntities.AddRange(entityList);
         }
 
         public void Draw(SpriteBatch spriteBatch)
