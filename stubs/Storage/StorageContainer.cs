@@ -12,7 +12,7 @@ namespace Microsoft.Xna.Framework.Storage
 
         internal StorageContainer(string displayName)
         {
-            folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), displayName);
+            folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments, Environment.SpecialFolderOption.DoNotVerify), displayName);
             Directory.CreateDirectory(folder);
         }
 

@@ -37,6 +37,12 @@ namespace DorroRix.Tests
         public Game1 Game;
         public readonly string SaveFolder;
 
+        /// <summary>Where the Storage replacement keeps the save file, under the tests' own home folder.</summary>
+        public static string SaveFile
+        {
+            get { return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments, Environment.SpecialFolderOption.DoNotVerify), "The Useful Dead", "savegame.sav"); }
+        }
+
         public GameFixture()
         {
             SaveFolder = Path.Combine(Path.GetTempPath(), "dorrorix-tests-" + Guid.NewGuid().ToString("N"));
@@ -138,6 +144,7 @@ namespace DorroRix.Tests
         public void Dispose()
         {
             work.CompleteAdding();
+            Directory.Delete(SaveFolder, true);
         }
     }
 }

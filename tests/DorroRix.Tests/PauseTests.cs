@@ -20,7 +20,7 @@ namespace DorroRix.Tests
         [Fact]
         public void EscapePausesTheLevelResumesItAndQuitSavesToTheMainMenu()
         {
-            string saveFile = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "The Useful Dead", "savegame.sav");
+            string saveFile = GameFixture.SaveFile;
             File.Delete(saveFile);
             fixture.Resume(0);
 

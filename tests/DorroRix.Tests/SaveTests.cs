@@ -48,7 +48,7 @@ namespace DorroRix.Tests
         [Fact]
         public void WithNoSaveFileLoadGivesTheDefaults()
         {
-            File.Delete(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "The Useful Dead", "savegame.sav"));
+            File.Delete(GameFixture.SaveFile);
             Game1.CurrentData.SFXVolume = 2;
             fixture.Run(() => MIRIZOSaveGameEngine.GetInstance().Load());
             Assert.Equal(10, Game1.CurrentData.SFXVolume);

@@ -20,11 +20,6 @@ namespace DorroRix.Tests
             Game1.CurrentData = new SaveGameData();
         }
 
-        private static string saveFile()
-        {
-            return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "The Useful Dead", "savegame.sav");
-        }
-
         /// <summary>Opens the main menu on the given item and chooses it.</summary>
         private void choose(int item)
         {
@@ -88,14 +83,14 @@ namespace DorroRix.Tests
             Assert.Equal(5, GameState_Playing.GetInstance().TotalDeaths);
             Assert.True(GameState_Playing.GetInstance().Timer >= 90000);
 
-            File.Delete(saveFile());
+            File.Delete(GameFixture.SaveFile);
             Game1.CurrentData.SuspendedInfo_LevelNumber = 11;
             choose(0);
             Assert.IsType<GameState_DemoOver>(fixture.Game.CurrentState);
             fixture.Press(Keys.Enter);
             fixture.Settle();
             Assert.IsType<GameState_MainMenu>(fixture.Game.CurrentState);
-            Assert.True(File.Exists(saveFile()));
+            Assert.True(File.Exists(GameFixture.SaveFile));
         }
 
         [Fact]
@@ -114,14 +109,14 @@ namespace DorroRix.Tests
             Assert.Equal(new Color(120, 60, 60), bad);
             Assert.Equal(new Color(200, 170, 60), best);
 
-            File.Delete(saveFile());
+            File.Delete(GameFixture.SaveFile);
             fixture.Press(Keys.Enter);
             fixture.Settle();
             Assert.IsType<GameState_MainMenu>(fixture.Game.CurrentState);
             Assert.Equal(600000, Game1.CurrentData.Score_BestTime);
             Assert.Equal(50, Game1.CurrentData.Score_LivesLeft);
             Assert.Equal(0, Game1.CurrentData.SuspendedInfo_LevelNumber);
-            Assert.True(File.Exists(saveFile()));
+            Assert.True(File.Exists(GameFixture.SaveFile));
         }
 
         [Fact]
