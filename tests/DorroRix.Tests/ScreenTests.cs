@@ -174,6 +174,7 @@ namespace DorroRix.Tests
             fixture.Hold(5, Keys.X);
             Assert.True(Game1.Player.Velocity.Y >= 0);
             fixture.Hold(5, Keys.Z);
+            Game1.CurrentData = new SaveGameData();
             Assert.True(Game1.Player.Velocity.Y < 0);
         }
 
