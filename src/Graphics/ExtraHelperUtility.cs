@@ -208,7 +208,7 @@ namespace DorroRix
 
         public static void DrawTiles_Spaced(SpriteBatch spriteBatch, int[,] tileArray, Texture2D tileSet, int tileSize, int spaceAmount, Color tileColor)
         {
-             int tileSetSizeInTiles = (tileSet.Width / tileSize);
+            int tileSetSizeInTiles = (tileSet.Width / (tileSize + spaceAmount));
             int arrayWidthInTiles = tileArray.GetLength(0);
             int arrayHeightInTiles = tileArray.GetLength(1);
 

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using DorroRix;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
 
@@ -97,6 +98,42 @@ namespace DorroRix.Tests
                 }
                 Assert.True(Game1.CurrentLevel.IsLevelClear, order[i].Name + " not cleared");
             }
+        }
+
+        [Fact]
+        public void ASpacedTilesetDrawsTheTilesOfItsSecondRow()
+        {
+            fixture.Resume(0);
+            Color drawn = Color.Transparent;
+            fixture.Run(() =>
+            {
+                // two rows of two 4 px tiles, each in a 6 px cell (2 px of spacing): tile 3 is blue
+                Color[] colors = { Color.Red, Color.Lime, Color.Blue, Color.White };
+                Color[] texels = new Color[12 * 12];
+                for (int i = 0; i < texels.Length; i++)
+                    texels[i] = colors[(i / 12 / 6) * 2 + (i % 12) / 6];
+                int x = Math.Max(0, Game1.Camera.ViewArea.Left / 4) + 1, y = Math.Max(0, Game1.Camera.ViewArea.Top / 4) + 1;
+                int[,] grid = new int[y + 1, x + 1];
+                grid[y, x] = 3;
+
+                GraphicsDevice device = fixture.Game.GraphicsDevice;
+                using (Texture2D tileSet = new Texture2D(device, 12, 12))
+                using (RenderTarget2D target = new RenderTarget2D(device, 6, 6))
+                using (SpriteBatch spriteBatch = new SpriteBatch(device))
+                {
+                    tileSet.SetData(texels);
+                    device.SetRenderTarget(target);
+                    device.Clear(Color.Black);
+                    spriteBatch.Begin(SpriteSortMode.Deferred, null, SamplerState.PointClamp, null, null, null, Matrix.CreateTranslation(1 - x * 4, 1 - y * 4, 0));
+                    MIRIZOUtility.DrawTiles_Spaced(spriteBatch, grid, tileSet, 4, 2, Color.White);
+                    spriteBatch.End();
+                    device.SetRenderTarget(null);
+                    Color[] pixels = new Color[6 * 6];
+                    target.GetData(pixels);
+                    drawn = pixels[2 * 6 + 2];
+                }
+            });
+            Assert.Equal(Color.Blue, drawn);
         }
 
         [Fact]
