@@ -149,25 +149,25 @@ namespace DorroRix
             if (fanDirection.Y < 0)
             {
                 // BOTTOM
-                spriteBatch.Draw(Game1.TextureEmpty, new Rectangle((int)MinX, (int)MaxY - PARTICLE_SPEED_ACTIVE, Width, PARTICLE_SPEED_ACTIVE), new Color(190, 187, 199));
+                spriteBatch.Draw(Game1.TextureEmpty, new Rectangle((int)MinX, (int)MaxY - 16, Width, 16), new Color(190, 187, 199));
                 spriteBatch.Draw(Game1.TextureEmpty, new Rectangle((int)MinX + 4, (int)MaxY - 12, Width - 8, 8), new Color(124, 119, 142));
             }
             else if (fanDirection.Y > 0)
             {
                 // TOP
-                spriteBatch.Draw(Game1.TextureEmpty, new Rectangle((int)MinX, (int)MinY, Width, PARTICLE_SPEED_ACTIVE), new Color(190, 187, 199));
+                spriteBatch.Draw(Game1.TextureEmpty, new Rectangle((int)MinX, (int)MinY, Width, 16), new Color(190, 187, 199));
                 spriteBatch.Draw(Game1.TextureEmpty, new Rectangle((int)MinX + 4, (int)MinY + 4, Width - 8, 8), new Color(124, 119, 142));
             }
             else if (fanDirection.X < 0)
             {
                 // RIGHT SIDE
-                spriteBatch.Draw(Game1.TextureEmpty, new Rectangle((int)MaxX - PARTICLE_SPEED_ACTIVE, (int)MinY, PARTICLE_SPEED_ACTIVE, Height), new Color(190, 187, 199));
+                spriteBatch.Draw(Game1.TextureEmpty, new Rectangle((int)MaxX - 16, (int)MinY, 16, Height), new Color(190, 187, 199));
                 spriteBatch.Draw(Game1.TextureEmpty, new Rectangle((int)MaxX - 12, (int)MinY + 4, 8, Height - 8), new Color(124, 119, 142));
             }
             else if (fanDirection.X > 0)
             {
                 // LEFT SIDE
-                spriteBatch.Draw(Game1.TextureEmpty, new Rectangle((int)MinX, (int)MinY, PARTICLE_SPEED_ACTIVE, Height), new Color(190, 187, 199));
+                spriteBatch.Draw(Game1.TextureEmpty, new Rectangle((int)MinX, (int)MinY, 16, Height), new Color(190, 187, 199));
                 spriteBatch.Draw(Game1.TextureEmpty, new Rectangle((int)MinX + 4, (int)MinY + 4, 8, Height - 8), new Color(124, 119, 142));
             }
 

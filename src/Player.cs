@@ -75,7 +75,7 @@ namespace DorroRix
             width = 64;
             height = 64;
 
-            weight = ACCEL_SPEED_GROUND;
+            weight = 1.25f;
 
             center = new Vector2(Game1.TILE_SIZE * 8.0f);
 
@@ -99,7 +99,7 @@ namespace DorroRix
                 eyeX = Game1.RandomNumber.Next(0, 4);
                 eyeY = Game1.RandomNumber.Next(0, 2);
             }
-            if (Game1.RandomNumber.Next(0, WALK_PUFF_TIME_MIN) == 0)
+            if (Game1.RandomNumber.Next(0, 25) == 0)
             {
                 eyeX = 4;
             }
@@ -197,7 +197,7 @@ namespace DorroRix
 
         public override void Update(int elapsedTimeMilliseconds)
         {
-            if (GameState_Playing.GetInstance().TotalDeaths >= BLINK_DURATION)
+            if (GameState_Playing.GetInstance().TotalDeaths >= 100)
             {
                 return;
             }
@@ -219,7 +219,7 @@ namespace DorroRix
                 }
             }
 
-            weight = ACCEL_SPEED_GROUND;
+            weight = 1.25f;
             if (inWater)
             {
                 weight *= 0.5f;
@@ -619,7 +619,7 @@ namespace DorroRix
 
         public override void Draw(SpriteBatch spriteBatch)
         {
-            if (GameState_Playing.GetInstance().TotalDeaths >= BLINK_DURATION)
+            if (GameState_Playing.GetInstance().TotalDeaths >= 100)
             {
                 return;
             }

@@ -171,7 +171,7 @@ namespace DorroRix
         {
             spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied, SamplerState.PointClamp, DepthStencilState.Default, RasterizerState.CullNone, null, ResolutionHelper.getTransformationMatrix());
 
-            spriteBatch.Draw(Game1.TextureEmpty, new Rectangle(0, 0, 1280, 720), new Color(0, 0, 0, MENU_COLOR_MIN));
+            spriteBatch.Draw(Game1.TextureEmpty, new Rectangle(0, 0, 1280, 720), new Color(0, 0, 0, 128));
 
             spriteBatch.Draw(Game1.TextureEmpty, new Rectangle(0, 0, 1280, 24 * 6), Color.Black);
             spriteBatch.Draw(Game1.TextureEmpty, new Rectangle(0, 24 * 24, 1280, 24 * 6), Color.Black);
