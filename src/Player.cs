@@ -110,31 +110,31 @@ namespace DorroRix
 
             if (bodyX == 0)
             {
-                feetDrawColor = new Color(151 + 1, 121 + 1, 95 + 1);
+                feetDrawColor = new Color(152, 122, 96);
             }
             else if (bodyX == 1)
             {
-                feetDrawColor = new Color(254 + 1, 164 + 1, 164 + 1);
+                feetDrawColor = new Color(255, 165, 165);
             }
             else if (bodyX == 2)
             {
-                feetDrawColor = new Color(242 + 1, 159 + 1, 91 + 1);
+                feetDrawColor = new Color(243, 160, 92);
             }
             else if (bodyX == 3)
             {
-                feetDrawColor = new Color(133 + 1, 133 + 1, 94 + 1);
+                feetDrawColor = new Color(134, 134, 95);
             }
             else if (bodyX == 4)
             {
-                feetDrawColor = new Color(238 + 1, 195 + 1, 127 + 1);
+                feetDrawColor = new Color(239, 196, 128);
             }
             else if (bodyX == 5)
             {
-                feetDrawColor = new Color(189 + 1, 137 + 1, 91 + 1);
+                feetDrawColor = new Color(190, 138, 92);
             }
             else
             {
-                feetDrawColor = new Color(189 + 1, 203 + 1, 93 + 1);
+                feetDrawColor = new Color(190, 204, 94);
             }
         }
 
@@ -264,9 +264,7 @@ namespace DorroRix
                 }
             }
 
-            float MAX_KICK_MOMENTUM = 7.0f;
-
-            if (Math.Abs(velocity.X) > MAX_KICK_MOMENTUM) 
+            if (Math.Abs(velocity.X) > MOVE_SPEED) 
             {
                 velocity.X *= 0.85f;
             }
@@ -459,7 +457,7 @@ namespace DorroRix
                 if (Math.Abs(velocity.X) > 2)
                 {
                     feetAnimTimer += elapsedTimeMilliseconds;
-                    if (feetAnimTimer >= 50)
+                    if (feetAnimTimer >= 1000 / FEET_FPS)
                     {
                         feetX++;
                         if (feetX > 3)
