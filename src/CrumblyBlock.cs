@@ -58,9 +58,9 @@ namespace DorroRix
                 for (int k = 0; k < 3; k++)
                 {
                     speed = MIRIZOUtility.GetRandomVector2();
-                    float pDelay = Game1.RandomNumber.Next(8, 20);
-                    MIRIZOParticleEngine.GetInstance().MakeParticle(Center + speed * 16f, speed * Game1.RandomNumber.Next(4, 7), 0, new Rectangle(94, 52, 2, 2), Vector2.One, new Color(106, 83, 41), (byte)255, 16, 0, 0, pDelay * 1.25f, 0.95f, 0, 0, false);
-                    MIRIZOParticleEngine.GetInstance().MakeParticle(Center + speed * 16f, speed * Game1.RandomNumber.Next(4, 7), 0, new Rectangle(94, 52, 2, 2), Vector2.One, new Color(213, 166, 82), (byte)255, 16, 0, 0, pDelay, 0.95f, 0, 0, false);
+                    float particleScale = Game1.RandomNumber.Next(8, 20);
+                    MIRIZOParticleEngine.GetInstance().MakeParticle(Center + speed * 16f, speed * Game1.RandomNumber.Next(4, 7), 0, new Rectangle(94, 52, 2, 2), Vector2.One, new Color(106, 83, 41), (byte)255, 16, 0, 0, particleScale * 1.25f, 0.95f, 0, 0, false);
+                    MIRIZOParticleEngine.GetInstance().MakeParticle(Center + speed * 16f, speed * Game1.RandomNumber.Next(4, 7), 0, new Rectangle(94, 52, 2, 2), Vector2.One, new Color(213, 166, 82), (byte)255, 16, 0, 0, particleScale, 0.95f, 0, 0, false);
                 }
             }
         }
@@ -73,9 +73,9 @@ namespace DorroRix
             for (int k = 0; k < 5; k++)
             {
                 speed = MIRIZOUtility.GetRandomVector2(-60,60);
-                float pDelay = Game1.RandomNumber.Next(8, 20);
-                MIRIZOParticleEngine.GetInstance().MakeParticle(Center + speed * 16f, speed * Game1.RandomNumber.Next(2, 8), 1, new Rectangle(94, 52, 2, 2), Vector2.One, new Color(106, 83, 41), (byte)255, 12, 0, 0, pDelay * 1.25f, 0.95f, 0, 0, false);
-                MIRIZOParticleEngine.GetInstance().MakeParticle(Center + speed * 16f, speed * Game1.RandomNumber.Next(2, 8), 1, new Rectangle(94, 52, 2, 2), Vector2.One, new Color(213, 166, 82), (byte)255, 12, 0, 0, pDelay, 0.95f, 0, 0, false);
+                float particleScale = Game1.RandomNumber.Next(8, 20);
+                MIRIZOParticleEngine.GetInstance().MakeParticle(Center + speed * 16f, speed * Game1.RandomNumber.Next(2, 8), 1, new Rectangle(94, 52, 2, 2), Vector2.One, new Color(106, 83, 41), (byte)255, 12, 0, 0, particleScale * 1.25f, 0.95f, 0, 0, false);
+                MIRIZOParticleEngine.GetInstance().MakeParticle(Center + speed * 16f, speed * Game1.RandomNumber.Next(2, 8), 1, new Rectangle(94, 52, 2, 2), Vector2.One, new Color(213, 166, 82), (byte)255, 12, 0, 0, particleScale, 0.95f, 0, 0, false);
             }
             alive = false;
             return;

@@ -129,15 +129,15 @@ namespace DorroRix
                 }
 
 
-                byte G = 255;
-                byte total = 3;
+                byte alpha = 255;
+                byte fadeSpeed = 3;
                 if (!IsActive)
                 {
-                    G = 224;
-                    total = 6;
+                    alpha = 224;
+                    fadeSpeed = 6;
                 }
 
-                MIRIZOParticleEngine.GetInstance().MakeParticle(origin, velocity, 0, new Rectangle(94, 52, 2, 2), Vector2.One, Color.White, G, total, 0, 0, Game1.RandomNumber.Next(4, 8), 1.0f, 0, 0, false);
+                MIRIZOParticleEngine.GetInstance().MakeParticle(origin, velocity, 0, new Rectangle(94, 52, 2, 2), Vector2.One, Color.White, alpha, fadeSpeed, 0, 0, Game1.RandomNumber.Next(4, 8), 1.0f, 0, 0, false);
             }
 
 

@@ -6,7 +6,7 @@ namespace DorroRix
     public class GameState_Playing : GameState
     {
         private const float LEVEL_CLEAR_SCALE_FACTOR = 1.25f;
-        private const float LEVEL_CLEA_SCALE_MAX = 1.25f;
+        private const float LEVEL_CLEAR_SCALE_MAX = 1.25f;
         private const float LEVEL_CLEAR_ROTATION_SPEED = 4.5f;
         private const int LEAVES_PER_SEC = 2;
         private const float CLOUDS_SCROLL_SPEED = 0.75f;
@@ -45,9 +45,9 @@ namespace DorroRix
 
         private RenderTarget2D renderTarget;
 
-        private MIRIZOEntityEngine s_EE;
-        private MIRIZOParticleEngine s_PE;
-        private IJCHUDEngine s_HE;
+        private MIRIZOEntityEngine entityEngine;
+        private MIRIZOParticleEngine particleEngine;
+        private IJCHUDEngine hudEngine;
 
         public static GameState_Playing GetInstance()
         {
@@ -65,9 +65,9 @@ namespace DorroRix
 
         protected override void loadContent()
         {
-            s_EE = MIRIZOEntityEngine.GetInstance();
-            s_PE = MIRIZOParticleEngine.GetInstance();
-            s_HE = IJCHUDEngine.GetInstance();
+            entityEngine = MIRIZOEntityEngine.GetInstance();
+            particleEngine = MIRIZOParticleEngine.GetInstance();
+            hudEngine = IJCHUDEngine.GetInstance();
             Game1.Instance.Content.Load<Texture2D>("Sprites/Player/playerSprites");
             levelClearFont = Game1.Instance.Content.Load<SpriteFont>("Fonts/gameFont_med");
             levelBackground_BG = Game1.Instance.Content.Load<Texture2D>("Sprites/Levels/background_BG");
@@ -128,7 +128,7 @@ namespace DorroRix
             if (leafSpawnTimer >= 1000 / LEAVES_PER_SEC)
             {
                 leafSpawnTimer = 0;
-                s_PE.MakeP_FallingLeaf(new Vector2(Game1.RandomNumber.Next(Game1.Camera.ViewArea.Left, Game1.Camera.ViewArea.Right), Game1.Camera.ViewArea.Top + Game1.Camera.ViewArea_PaddingV),
+                particleEngine.MakeP_FallingLeaf(new Vector2(Game1.RandomNumber.Next(Game1.Camera.ViewArea.Left, Game1.Camera.ViewArea.Right), Game1.Camera.ViewArea.Top + Game1.Camera.ViewArea_PaddingV),
                     MIRIZOUtility.GetRandomVector2(190, 210) * Game1.RandomNumber.Next(8, 32) * 0.1f);
             }
             cloudX += CLOUDS_SCROLL_SPEED;
@@ -180,20 +180,20 @@ namespace DorroRix
             }
             Game1.Camera.Update(Game1.Player.Center);
             Game1.CurrentLevel.Update(gameTime.ElapsedGameTime.Milliseconds);
-            s_EE.Update(gameTime);
+            entityEngine.Update(gameTime);
             MIRIZOParticleEngine.Update(gameTime.ElapsedGameTime.Milliseconds);
             if (Game1.CurrentLevel.IsLevelClear)
             {
-                if (levelClearScale < LEVEL_CLEA_SCALE_MAX)
+                if (levelClearScale < LEVEL_CLEAR_SCALE_MAX)
                 {
                     levelClearScale *= LEVEL_CLEAR_SCALE_FACTOR;
-                    if (levelClearScale >= LEVEL_CLEA_SCALE_MAX)
+                    if (levelClearScale >= LEVEL_CLEAR_SCALE_MAX)
                     {
-                        levelClearScale = LEVEL_CLEA_SCALE_MAX;
+                        levelClearScale = LEVEL_CLEAR_SCALE_MAX;
                         float SplashAmount = 16;
                         for (int i = 0; i < SplashAmount; i++)
                         {
-                            s_PE.MakeP_LevelClearCloud(new Vector2(Game1.Camera.ViewArea.Center.X, Game1.Camera.ViewArea.Center.Y),
+                            particleEngine.MakeP_LevelClearCloud(new Vector2(Game1.Camera.ViewArea.Center.X, Game1.Camera.ViewArea.Center.Y),
                                 Vector2.Transform(new Vector2(0f, -1f), Matrix.CreateRotationZ(MathHelper.ToRadians(360f / SplashAmount * i))));
                         }
                         MIRIZOAudioEngine.GetInstance().PlaySound("boing");
@@ -287,7 +287,7 @@ namespace DorroRix
 
             MIRIZOUtility.DrawTiles(spriteBatch, Game1.CurrentLevel.Grid_BG, currentTiles, Game1.TILE_SIZE, Color.White);
             Game1.CurrentLevel.Draw(spriteBatch);
-            s_EE.Draw(spriteBatch);
+            entityEngine.Draw(spriteBatch);
             if (!Game1.CurrentLevel.IsLevelClear)
             {
                 Game1.Player.Draw(spriteBatch);
@@ -327,7 +327,7 @@ namespace DorroRix
             }
             else
             {
-                s_HE.Draw(spriteBatch);
+                hudEngine.Draw(spriteBatch);
             }
 
             spriteBatch.End();
