@@ -59,8 +59,8 @@ namespace DorroRix
                 {
                     speed = MIRIZOUtility.GetRandomVector2();
                     float particleScale = Game1.RandomNumber.Next(8, 20);
-                    MIRIZOParticleEngine.GetInstance().MakeParticle(Center + speed * 16f, speed * Game1.RandomNumber.Next(4, 7), 0, new Rectangle(94, 52, 2, 2), Vector2.One, new Color(106, 83, 41), (byte)255, 16, 0, 0, particleScale * 1.25f, 0.95f, 0, 0, false);
-                    MIRIZOParticleEngine.GetInstance().MakeParticle(Center + speed * 16f, speed * Game1.RandomNumber.Next(4, 7), 0, new Rectangle(94, 52, 2, 2), Vector2.One, new Color(213, 166, 82), (byte)255, 16, 0, 0, particleScale, 0.95f, 0, 0, false);
+                    MIRIZOParticleEngine.GetInstance().MakeParticle(Center + speed * 16f, speed * Game1.RandomNumber.Next(4, 7), 0, new Rectangle(94, 52, 2, 2), Vector2.One, new Color(106, 83, 41), 255, 16, 0, 0, particleScale * 1.25f, 0.95f, 0, 0, false);
+                    MIRIZOParticleEngine.GetInstance().MakeParticle(Center + speed * 16f, speed * Game1.RandomNumber.Next(4, 7), 0, new Rectangle(94, 52, 2, 2), Vector2.One, new Color(213, 166, 82), 255, 16, 0, 0, particleScale, 0.95f, 0, 0, false);
                 }
             }
         }
@@ -74,8 +74,8 @@ namespace DorroRix
             {
                 speed = MIRIZOUtility.GetRandomVector2(-60,60);
                 float particleScale = Game1.RandomNumber.Next(8, 20);
-                MIRIZOParticleEngine.GetInstance().MakeParticle(Center + speed * 16f, speed * Game1.RandomNumber.Next(2, 8), 1, new Rectangle(94, 52, 2, 2), Vector2.One, new Color(106, 83, 41), (byte)255, 12, 0, 0, particleScale * 1.25f, 0.95f, 0, 0, false);
-                MIRIZOParticleEngine.GetInstance().MakeParticle(Center + speed * 16f, speed * Game1.RandomNumber.Next(2, 8), 1, new Rectangle(94, 52, 2, 2), Vector2.One, new Color(213, 166, 82), (byte)255, 12, 0, 0, particleScale, 0.95f, 0, 0, false);
+                MIRIZOParticleEngine.GetInstance().MakeParticle(Center + speed * 16f, speed * Game1.RandomNumber.Next(2, 8), 1, new Rectangle(94, 52, 2, 2), Vector2.One, new Color(106, 83, 41), 255, 12, 0, 0, particleScale * 1.25f, 0.95f, 0, 0, false);
+                MIRIZOParticleEngine.GetInstance().MakeParticle(Center + speed * 16f, speed * Game1.RandomNumber.Next(2, 8), 1, new Rectangle(94, 52, 2, 2), Vector2.One, new Color(213, 166, 82), 255, 12, 0, 0, particleScale, 0.95f, 0, 0, false);
             }
             alive = false;
             return;

@@ -343,7 +343,6 @@ namespace DorroRix
         
         Vector2 checkTile_Ceiling(int currentJ){
             #region
-            int tileRaw = Game1.CurrentLevel.Grid_Collision[minI, currentJ];
             tileCheckResult = Vector2.Zero;
             tileCheckResult.X = 0;
             tileCheckResult.Y = Game1.TILE_SIZE - (MinY % Game1.TILE_SIZE) + 1;
@@ -374,7 +373,6 @@ namespace DorroRix
         {
             #region
             tileCheckResult = Vector2.Zero;
-            int tileRaw = Game1.CurrentLevel.Grid_Collision[maxI, currentJ];
 
             tileCheckResult.X = 0;
             tileCheckResult.Y = -((MaxY % Game1.TILE_SIZE + 0.25f));
@@ -405,7 +403,6 @@ namespace DorroRix
         Vector2 checkTile_LeftSide(int currentI)
         {
             #region
-            int tileRaw = Game1.CurrentLevel.Grid_Collision[currentI, minJ];
             tileCheckResult = Vector2.Zero;
             tileCheckResult.X = Game1.TILE_SIZE - (MinX % Game1.TILE_SIZE) + 1;
             tileCheckResult.Y = 0;
@@ -432,7 +429,6 @@ namespace DorroRix
         Vector2 checkTile_RightSide(int currentI)
         {
             #region
-            int tileRaw = Game1.CurrentLevel.Grid_Collision[currentI, maxJ];
             tileCheckResult = Vector2.Zero;
             tileCheckResult.X = -((MaxX % Game1.TILE_SIZE + 1));
             tileCheckResult.Y = 0;

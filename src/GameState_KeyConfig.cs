@@ -131,19 +131,19 @@ namespace DorroRix
                 if (i == ItemSelected)
                 {
                     menuScale[i] = MathHelper.Lerp(menuScale[i], MENU_SCALE_MAX, 0.1f);
-                    menuColor[i] = (int)MathHelper.Lerp(menuColor[i], (float)MENU_COLOR_MAX, 0.1f);
+                    menuColor[i] = (int)MathHelper.Lerp(menuColor[i], MENU_COLOR_MAX, 0.1f);
                     if (rotatePositive)
                     {
-                        menuRotation[i] = MathHelper.Lerp(menuRotation[i], (float)MENU_ROTATION_DEG_MAX, MENU_ROTATION_LERP);
-                        if (menuRotation[i] > (float)MENU_ROTATION_DEG_MAX - 2.5f)
+                        menuRotation[i] = MathHelper.Lerp(menuRotation[i], MENU_ROTATION_DEG_MAX, MENU_ROTATION_LERP);
+                        if (menuRotation[i] > MENU_ROTATION_DEG_MAX - 2.5f)
                         {
                             rotatePositive = !rotatePositive;
                         }
                     }
                     else
                     {
-                        menuRotation[i] = MathHelper.Lerp(menuRotation[i], (float)MENU_ROTATION_DEG_MIN, MENU_ROTATION_LERP);
-                        if (menuRotation[i] < (float)MENU_ROTATION_DEG_MIN + 2.5f)
+                        menuRotation[i] = MathHelper.Lerp(menuRotation[i], MENU_ROTATION_DEG_MIN, MENU_ROTATION_LERP);
+                        if (menuRotation[i] < MENU_ROTATION_DEG_MIN + 2.5f)
                         {
                             rotatePositive = !rotatePositive;
                         }
@@ -152,7 +152,7 @@ namespace DorroRix
                 else
                 {
                     menuScale[i] = MathHelper.Lerp(menuScale[i], MENU_SCALE_MIN, 0.1f);
-                    menuColor[i] = (int)MathHelper.Lerp(menuColor[i], (float)MENU_COLOR_MIN, 0.1f);
+                    menuColor[i] = (int)MathHelper.Lerp(menuColor[i], MENU_COLOR_MIN, 0.1f);
                     menuRotation[i] = MathHelper.Lerp(menuRotation[i], 0.0f, MENU_ROTATION_LERP * 4.0f);
                     if (Math.Abs(menuRotation[i]) < 0.25f)
                     {

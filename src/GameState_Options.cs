@@ -215,14 +215,14 @@ namespace DorroRix
             if (ItemSelected == 0)
             {
                 Game1.CurrentData.SFXVolume--;
-                MIRIZOAudioEngine.GetInstance().SetSFXVolume((float)Game1.CurrentData.SFXVolume / 10.0f);
+                MIRIZOAudioEngine.GetInstance().SetSFXVolume(Game1.CurrentData.SFXVolume / 10.0f);
 
                 MIRIZOAudioEngine.GetInstance().PlaySound("fire");
             }
             else if (ItemSelected == 1)
             {
                 Game1.CurrentData.MusicVolume--;
-                MIRIZOAudioEngine.GetInstance().SetMusicVolume((float)Game1.CurrentData.MusicVolume / 10.0f);
+                MIRIZOAudioEngine.GetInstance().SetMusicVolume(Game1.CurrentData.MusicVolume / 10.0f);
             }
             else if (ItemSelected == 2)
             {
@@ -238,14 +238,14 @@ namespace DorroRix
             if (ItemSelected == 0)
             {
                 Game1.CurrentData.SFXVolume++;
-                MIRIZOAudioEngine.GetInstance().SetSFXVolume((float)Game1.CurrentData.SFXVolume / 10.0f);
+                MIRIZOAudioEngine.GetInstance().SetSFXVolume(Game1.CurrentData.SFXVolume / 10.0f);
 
                 MIRIZOAudioEngine.GetInstance().PlaySound("fire");
             }
             else if (ItemSelected == 1)
             {
                 Game1.CurrentData.MusicVolume++;
-                MIRIZOAudioEngine.GetInstance().SetMusicVolume((float)Game1.CurrentData.MusicVolume / 10.0f);
+                MIRIZOAudioEngine.GetInstance().SetMusicVolume(Game1.CurrentData.MusicVolume / 10.0f);
             }
             else if (ItemSelected == 2)
             {
@@ -334,15 +334,15 @@ namespace DorroRix
         private void drawStringWithBorder(SpriteBatch spriteBatch, string stringToDraw, Vector2 position, Color color, int borderAmount)
         {
             MIRIZOUtility.DrawStringCentered(spriteBatch, optionFont, stringToDraw,
-                            position - new Vector2((float)borderAmount * 2, (float)-borderAmount * 2), new Color(0, 0, 0, 128));
+                            position - new Vector2(borderAmount * 2, -borderAmount * 2), new Color(0, 0, 0, 128));
             MIRIZOUtility.DrawStringCentered(spriteBatch, optionFont, stringToDraw,
-                            position + new Vector2((float)borderAmount, 0), new Color((byte)(color.R * 0.25f), (byte)(color.G * 0.25f), (byte)(color.B * 0.25f)));
+                            position + new Vector2(borderAmount, 0), new Color((byte)(color.R * 0.25f), (byte)(color.G * 0.25f), (byte)(color.B * 0.25f)));
             MIRIZOUtility.DrawStringCentered(spriteBatch, optionFont, stringToDraw,
-                            position - new Vector2((float)borderAmount, 0), new Color((byte)(color.R * 0.25f), (byte)(color.G * 0.25f), (byte)(color.B * 0.25f)));
+                            position - new Vector2(borderAmount, 0), new Color((byte)(color.R * 0.25f), (byte)(color.G * 0.25f), (byte)(color.B * 0.25f)));
             MIRIZOUtility.DrawStringCentered(spriteBatch, optionFont, stringToDraw,
-                            position + new Vector2(0, (float)borderAmount), new Color((byte)(color.R * 0.25f), (byte)(color.G * 0.25f), (byte)(color.B * 0.25f)));
+                            position + new Vector2(0, borderAmount), new Color((byte)(color.R * 0.25f), (byte)(color.G * 0.25f), (byte)(color.B * 0.25f)));
             MIRIZOUtility.DrawStringCentered(spriteBatch, optionFont, stringToDraw,
-                            position - new Vector2(0, (float)borderAmount), new Color((byte)(color.R * 0.25f), (byte)(color.G * 0.25f), (byte)(color.B * 0.25f)));
+                            position - new Vector2(0, borderAmount), new Color((byte)(color.R * 0.25f), (byte)(color.G * 0.25f), (byte)(color.B * 0.25f)));
             MIRIZOUtility.DrawStringCentered(spriteBatch, optionFont, stringToDraw,
                             position, color);
         }

@@ -248,27 +248,27 @@ namespace DorroRix
         {
             MIRIZOUtility.DrawStringCentered(spriteBatch, scoreFont, stringToDraw,
                 position - new Vector2(borderAmount * 2, -borderAmount * 2),
-                new Color((int)(0), (int)(0), (int)(0), (int)(byte)(color.A * 0.5f)));
+                new Color(0, 0, 0, (int)(byte)(color.A * 0.5f)));
 
             MIRIZOUtility.DrawStringCentered(spriteBatch, scoreFont, stringToDraw,
                 position + new Vector2(borderAmount, 0),
-                new Color((int)(color.R * 0.25f), (int)(color.G * 0.25f), (int)(color.B * 0.25f), (int)(color.A)));
+                new Color((int)(color.R * 0.25f), (int)(color.G * 0.25f), (int)(color.B * 0.25f), color.A));
 
             MIRIZOUtility.DrawStringCentered(spriteBatch, scoreFont, stringToDraw,
                 position - new Vector2(borderAmount, 0),
-                new Color((int)(color.R * 0.25f), (int)(color.G * 0.25f), (int)(color.B * 0.25f), (int)(color.A)));
+                new Color((int)(color.R * 0.25f), (int)(color.G * 0.25f), (int)(color.B * 0.25f), color.A));
 
             MIRIZOUtility.DrawStringCentered(spriteBatch, scoreFont, stringToDraw,
                 position + new Vector2(0, borderAmount),
-                new Color((int)(color.R * 0.25f), (int)(color.G * 0.25f), (int)(color.B * 0.25f), (int)(color.A)));
+                new Color((int)(color.R * 0.25f), (int)(color.G * 0.25f), (int)(color.B * 0.25f), color.A));
 
             MIRIZOUtility.DrawStringCentered(spriteBatch, scoreFont, stringToDraw,
                 position - new Vector2(0, borderAmount),
-                new Color((int)(color.R * 0.25f), (int)(color.G * 0.25f), (int)(color.B * 0.25f), (int)(color.A)));
+                new Color((int)(color.R * 0.25f), (int)(color.G * 0.25f), (int)(color.B * 0.25f), color.A));
 
             MIRIZOUtility.DrawStringCentered(spriteBatch, scoreFont, stringToDraw,
     position,
-    new Color((int)(color.R), (int)(color.G), (int)(color.B), (int)(color.A)));
+    color);
         }
         #endregion
     }

@@ -356,7 +356,7 @@ namespace DorroRix
             {
                 randomVel = MIRIZOUtility.GetRandomVector2(-30, 31);
 
-                this.MakeParticle(center + new Vector2(Game1.RandomNumber.Next(25 * -1, 25), 0f),
+                this.MakeParticle(center + new Vector2(Game1.RandomNumber.Next(-25, 25), 0f),
                     randomVel * Game1.RandomNumber.Next(4, 12),
                     1f,
                     new Rectangle(0, 92, 32, 32),
@@ -517,8 +517,8 @@ namespace DorroRix
                 Color.White,
                 255,
                 1f,
-                (int)Game1.RandomNumber.Next(0, 360),
-                (int)Game1.RandomNumber.Next(-5, 6),
+                Game1.RandomNumber.Next(0, 360),
+                Game1.RandomNumber.Next(-5, 6),
                 Game1.RandomNumber.Next(8, 16) * 0.1f,
                 1f,
                 0,

@@ -9,7 +9,7 @@ namespace DorroRix
     {
         public static float Vector2ToRadians(Vector2 input)
         {
-            return (float)Math.Atan2((double)input.X, (double)(-input.Y));
+            return (float)Math.Atan2(input.X, -input.Y);
         }
 
         public static Vector2 SafeNormalize(Vector2 vector2)
@@ -54,8 +54,7 @@ namespace DorroRix
                 return Vector2.Zero;
             }
 
-            Vector2 retVal = Vector2.Zero;
-            retVal = Vector2.Transform(new Vector2(0.0f, -1.0f), Matrix.CreateRotationZ(MathHelper.ToRadians((float)Game1.RandomNumber.Next(minDegrees, maxDegrees))));
+            Vector2 retVal = Vector2.Transform(new Vector2(0.0f, -1.0f), Matrix.CreateRotationZ(MathHelper.ToRadians(Game1.RandomNumber.Next(minDegrees, maxDegrees))));
             retVal.Normalize();
             return retVal;
         }
@@ -110,7 +109,7 @@ namespace DorroRix
                 return NormalizedVectorFacingTarget(currentVector, targetVector);
             }
 
-            return SafeNormalize(Vector2.Transform(targetVector - currentVector, Matrix.CreateRotationZ(MathHelper.ToRadians((float)Game1.RandomNumber.Next(varMinDeg, varMaxDeg)))));
+            return SafeNormalize(Vector2.Transform(targetVector - currentVector, Matrix.CreateRotationZ(MathHelper.ToRadians(Game1.RandomNumber.Next(varMinDeg, varMaxDeg)))));
         }
         
         public static string ConvertMillisecondsToTime(int milliseconds)
