@@ -110,6 +110,8 @@ namespace DorroRix
         /// </summary>
         private void load()
         {
+            StorageContainer container = null;
+            Stream stream = null;
             try
             {
                 // We then open the appropriate container for our app
@@ -118,7 +120,7 @@ namespace DorroRix
                 // Wait for the WaitHandle to become signaled.
                 asyncres.AsyncWaitHandle.WaitOne();
 
-                StorageContainer container = storageDevice.EndOpenContainer(asyncres);
+                container = storageDevice.EndOpenContainer(asyncres);
 
                 // Close the wait handle.
                 asyncres.AsyncWaitHandle.Close();
@@ -136,7 +138,7 @@ namespace DorroRix
                 }
 
                 // Open the file.
-                Stream stream = container.OpenFile(filename, FileMode.Open);
+                stream = container.OpenFile(filename, FileMode.Open);
 
                 // Read the data
                 System.Xml.Serialization.XmlSerializer serializer = new System.Xml.Serialization.XmlSerializer(typeof(SaveGameData));
@@ -154,6 +156,9 @@ namespace DorroRix
             }
             catch
             {
+                // Release what the failed read left open
+                if (stream != null) stream.Close();
+                if (container != null) container.Dispose();
                 Game1.CurrentData = new SaveGameData();
                 saveGamesLoaded = true;
             }
@@ -169,6 +174,8 @@ namespace DorroRix
         /// </summary>
         private void save()
         {
+            StorageContainer container = null;
+            Stream stream = null;
             try
             {
                 // We then open the appropriate container for our app
@@ -177,7 +184,7 @@ namespace DorroRix
                 // Wait for the WaitHandle to become signaled.
                 asyncres.AsyncWaitHandle.WaitOne();
 
-                StorageContainer container = storageDevice.EndOpenContainer(asyncres);
+                container = storageDevice.EndOpenContainer(asyncres);
 
                 // Close the wait handle.
                 asyncres.AsyncWaitHandle.Close();
@@ -192,7 +199,7 @@ namespace DorroRix
                 }
 
                 // Create the file
-                Stream stream = container.CreateFile(filename);
+                stream = container.CreateFile(filename);
 
                 // Write the data
                 System.Xml.Serialization.XmlSerializer serializer = new System.Xml.Serialization.XmlSerializer(typeof(SaveGameData));
@@ -204,7 +211,12 @@ namespace DorroRix
                 // Dispose the container
                 container.Dispose();
             }
-            catch { }
+            catch
+            {
+                // Release what the failed write left open
+                if (stream != null) stream.Close();
+                if (container != null) container.Dispose();
+            }
         }
     }
 #endif

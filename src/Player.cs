@@ -553,11 +553,11 @@ namespace DorroRix
                 {
                     result.Y += 0;
                 }
-                if (feetX == 1)
+                else if (feetX == 1)
                 {
                     result.Y += 4;
                 }
-                if (feetX == 2)
+                else if (feetX == 2)
                 {
                     result.Y += 8;
                 }
