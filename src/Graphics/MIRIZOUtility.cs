@@ -61,7 +61,7 @@ namespace DorroRix
 
         public static bool GetRandomBool(int percentChanceOfTrue)
         {
-            int percent = Game1.RandomNumber.Next(0, 101);
+            int percent = Game1.RandomNumber.Next(0, 100);
 
             if (percent < percentChanceOfTrue)
             {
@@ -250,7 +250,7 @@ namespace DorroRix
                         int tileIndexY = (tileArray[y, x] - 1) / tileSetSizeInTiles;
                         int tileIndexX = (tileArray[y, x] - 1) % tileSetSizeInTiles;
 
-                        spriteBatch.Draw(tileSet, new Rectangle(x * tileSize - (spaceAmount/2), y * tileSize - (spaceAmount/2), tileSize + (spaceAmount), tileSize + (spaceAmount)), new Rectangle(tileIndexX * (tileSize + spaceAmount) + spaceAmount/2, tileIndexY * (tileSize + spaceAmount) + spaceAmount/2, tileSize + 2, tileSize + 2), tileColor);
+                        spriteBatch.Draw(tileSet, new Rectangle(x * tileSize - (spaceAmount/2), y * tileSize - (spaceAmount/2), tileSize + (spaceAmount), tileSize + (spaceAmount)), new Rectangle(tileIndexX * (tileSize + spaceAmount) + spaceAmount/2, tileIndexY * (tileSize + spaceAmount) + spaceAmount/2, tileSize + spaceAmount, tileSize + spaceAmount), tileColor);
                     }
                 }
             }
