@@ -157,8 +157,14 @@ namespace DorroRix
             catch
             {
                 // Release what the failed read left open
-                if (stream != null) stream.Close();
-                if (container != null) container.Dispose();
+                if (stream != null)
+                {
+                    stream.Close();
+                }
+                if (container != null)
+                {
+                    container.Dispose();
+                }
                 Game1.CurrentData = new SaveGameData();
                 saveGamesLoaded = true;
             }
@@ -214,8 +220,14 @@ namespace DorroRix
             catch
             {
                 // Release what the failed write left open
-                if (stream != null) stream.Close();
-                if (container != null) container.Dispose();
+                if (stream != null)
+                {
+                    stream.Close();
+                }
+                if (container != null)
+                {
+                    container.Dispose();
+                }
             }
         }
     }
